@@ -98,9 +98,9 @@ namespace WkNetBench
 				// and yields two URLs.
 				list = Regex.Replace(list, "\n+", "\n");//\nが連続していたら1つにする
 				list = Regex.Replace(list, "\n+$", "");//文字列の最後の\nを消す
-				// Split() with no arguments splits on any whitespace, so an address containing a
-				// space becomes two entries.
-				url = list.Split();
+				// Splits on any whitespace, so an address containing a space becomes two entries;
+				// empty entries from blank lines and spaces are dropped.
+				url = list.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 				sr.Close();
 			}
 			catch(Exception e)

@@ -34,6 +34,14 @@ namespace WkNetBench.Tests
 			Assert.Equal("wknbresult.csv", config.LogFile);
 			Assert.Equal(1, config.ReLoad);
 			Assert.Equal(new string[] {"http://a.example/", "http://b.example/x"}, config.URL);
+
+			// A leading blank line and trailing spaces give no empty entries, nor does an empty file.
+			File.WriteAllText("urllist.txt", "\r\nhttp://a.example/ \r\nhttp://b.example/x  \r\n");
+			config.ReadUrlList();
+			Assert.Equal(new string[] {"http://a.example/", "http://b.example/x"}, config.URL);
+			File.WriteAllText("urllist.txt", "");
+			config.ReadUrlList();
+			Assert.Empty(config.URL);
 		}
 	}
 
