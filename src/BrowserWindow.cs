@@ -161,7 +161,6 @@ namespace WkNetBench
 			object TargetFrameName = null;
 			object PostData = null;
 			object Headers = null;
-			object RefreshOpt = RefreshConstants.REFRESH_COMPLETELY;
 			// The start time is taken just before Navigate2, so the interval includes the
 			// navigation setup.
 			this.DL_TIME = DateTime.Now.Ticks;
