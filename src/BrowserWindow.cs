@@ -266,14 +266,6 @@ namespace WkNetBench
 			navBrowserBar = 32,
 			navHyperlink = 64,
 		}
-
-		private enum RefreshConstants : int
-		{
-			REFRESH_NORMAL = 0,
-			REFRESH_IFEXPIRED = 1,
-			REFRESH_CONTINUE = 2,
-			REFRESH_COMPLETELY = 3,
-		}
 	}//BrowserWindowクラス
 
 }
